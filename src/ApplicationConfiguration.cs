@@ -18,7 +18,9 @@ internal static class ApplicationConfiguration
         // This call throws if any window already exists, so Initialize must run first.
         Application.SetCompatibleTextRenderingDefault(false);
 
-        // Set high DPI mode to ensure proper scaling on high-resolution displays
+        // Set high DPI mode to ensure proper scaling on high-resolution displays (.NET Core 3.0+ only)
+#if NETCOREAPP3_0_OR_GREATER
         Application.SetHighDpiMode(HighDpiMode.SystemAware);
+#endif
     }
 }
