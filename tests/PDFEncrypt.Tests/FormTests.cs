@@ -1,8 +1,12 @@
 // Drives the program as a user would: Main opens Form1, and a Forms timer acts on the shown
 // window and answers each modal dialog from inside that dialog's own message loop.
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,9 +59,37 @@ namespace PDFEncrypt.Tests
 			timer.Start();
 		}
 
+		// Mono's message box draws its text itself, so the text is read from the form's own property.
+		static string Message(Form box) => (string)box.GetType().GetProperty("UIAMessage", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+
 		static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
 
 		static void Click(Form dialog, string text) => dialog.Controls.OfType<Button>().Single(b => b.Text == text).PerformClick();
+
+		static void Pick(Form1 form, string path)
+		{
+			Answer(dialog => {
+				dialog.Controls.OfType<ComboBox>().Single(c => c.Text == string.Empty).Text = path;
+				Click(dialog, "Open");
+			});
+			Find<Button>(form, "BtImport").PerformClick();
+		}
+
+		static string TempFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			Directory.CreateDirectory(folder);
+			return folder;
+		}
+
+		static string MakePdf(string folder)
+		{
+			string path = Path.Combine(folder, "report.pdf");
+			var document = new PdfDocument();
+			document.AddPage();
+			document.Save(path);
+			return path;
+		}
 
 		[Fact]
 		public void StartOpensTheMainWindow()
@@ -67,6 +99,107 @@ namespace PDFEncrypt.Tests
 				Assert.NotNull(form.Icon);
 				Assert.False(Find<Button>(form, "BtStart").Enabled);
 			});
+		}
+
+		[Fact]
+		public void PickFillsThePathAndTheOutputName()
+		{
+			string folder = TempFolder();
+			string path = MakePdf(folder);
+			RunMain(form => {
+				Answer(dialog => {
+					Assert.Equal("Pliki pdf", dialog.Controls.OfType<ComboBox>().Single(c => c.Items.Count == 2).Text);
+					Click(dialog, "Cancel");
+				});
+				Find<Button>(form, "BtImport").PerformClick();
+				Assert.Equal("", Find<TextBox>(form, "TbImport").Text);
+				Assert.Null(form.ExportFileName);
+
+				Pick(form, path);
+				Assert.Equal(path, Find<TextBox>(form, "TbImport").Text);
+				Assert.Equal(Path.Combine(folder, "report-pass.pdf"), form.ExportFileName);
+			});
+		}
+
+		[Fact]
+		public void StartButtonNeedsAFileAndThreeCharactersAndPasswordIsMasked()
+		{
+			string path = MakePdf(TempFolder());
+			RunMain(form => {
+				var start = Find<Button>(form, "BtStart");
+				var password = Find<TextBox>(form, "TbPassword");
+				var show = Find<CheckBox>(form, "CbShowPassword");
+				password.Text = "abc";
+				Assert.False(start.Enabled);
+				Pick(form, path);
+				Assert.True(start.Enabled);
+				password.Text = "ab";
+				Assert.False(start.Enabled);
+				password.Text = "abc";
+				Assert.True(start.Enabled);
+
+				Assert.True(password.UseSystemPasswordChar);
+				show.Checked = true;
+				Assert.False(password.UseSystemPasswordChar);
+				show.Checked = false;
+				Assert.True(password.UseSystemPasswordChar);
+			});
+		}
+
+		[Fact]
+		public void EncryptWritesAProtectedCopyAndClearsTheInputs()
+		{
+			string folder = TempFolder();
+			string path = MakePdf(folder);
+			byte[] original = File.ReadAllBytes(path);
+			string question = null;
+			RunMain(form => {
+				Pick(form, path);
+				Find<TextBox>(form, "TbPassword").Text = "abc";
+				Find<CheckBox>(form, "CbShowPassword").Checked = true;
+				Answer(dialog => {
+					question = dialog.Text + ": " + Message(dialog);
+					Click(dialog, "No");
+				});
+				Find<Button>(form, "BtStart").PerformClick();
+				Assert.Equal("", Find<TextBox>(form, "TbImport").Text);
+				Assert.Equal("", Find<TextBox>(form, "TbPassword").Text);
+				Assert.False(Find<CheckBox>(form, "CbShowPassword").Checked);
+				Assert.False(Find<Button>(form, "BtStart").Enabled);
+			});
+			Assert.Contains("Gotowe", question);
+			Assert.Contains("report-pass.pdf", question);
+			Assert.Equal(original, File.ReadAllBytes(path));
+			string output = Path.Combine(folder, "report-pass.pdf");
+			Assert.ThrowsAny<PdfReaderException>(() => PdfReader.Open(output, PdfDocumentOpenMode.Import));
+			using (var document = PdfReader.Open(output, "abc", PdfDocumentOpenMode.Modify)) {
+				Assert.Equal(1, document.PageCount);
+				Assert.False(document.SecuritySettings.PermitModifyDocument);
+				Assert.True(document.SecuritySettings.PermitPrint);
+			}
+		}
+
+		[Fact]
+		public void AFileThatIsNotAPdfEndsInTheErrorMessage()
+		{
+			string folder = TempFolder();
+			string path = Path.Combine(folder, "notes.txt");
+			File.WriteAllText(path, "not a pdf");
+			string message = null;
+			RunMain(form => {
+				Pick(form, path);
+				Find<TextBox>(form, "TbPassword").Text = "abc";
+				Answer(dialog => {
+					message = Message(dialog);
+					Click(dialog, "OK");
+				});
+				Find<Button>(form, "BtStart").PerformClick();
+				Assert.Equal("", Find<TextBox>(form, "TbImport").Text);
+				Assert.Equal("", Find<TextBox>(form, "TbPassword").Text);
+				Assert.False(Find<Button>(form, "BtStart").Enabled);
+			});
+			Assert.StartsWith("Pojawił się błąd szyfrowania pliku PDF: ", message);
+			Assert.Equal(new[] { path }, Directory.GetFiles(folder));
 		}
 
 		[Fact]
