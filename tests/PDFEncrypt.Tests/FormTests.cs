@@ -20,41 +20,32 @@ namespace PDFEncrypt.Tests
 		static void RunMain(Action<Form1> script)
 		{
 			failure = null;
-			var timer = new Timer { Interval = 100 };
-			timer.Tick += (s, e) => {
-				var form = Application.OpenForms.OfType<Form1>().FirstOrDefault(f => f.Visible);
-				if (form == null)
-					return;
-				timer.Stop();
-				try {
-					script(form);
-				} catch (Exception ex) {
-					failure = ex;
-				}
-				if (!form.IsDisposed)
-					form.Close();
-			};
-			timer.Start();
+			WhenShown(f => f is Form1, f => script((Form1)f));
 			typeof(Form1).Assembly.EntryPoint.Invoke(null, null);
 			if (failure != null)
 				throw new Exception("script failed", failure);
 		}
 
 		// The next modal dialog to open is handed to answer, which must close it.
-		static void Answer(Action<Form> answer)
+		static void Answer(Action<Form> answer) => WhenShown(f => f.Modal, answer);
+
+		// Acts once on the first shown form that matches; a form left open, by a failure or by the
+		// script, is closed so that its message loop ends.
+		static void WhenShown(Func<Form, bool> which, Action<Form> act)
 		{
 			var timer = new Timer { Interval = 100 };
 			timer.Tick += (s, e) => {
-				var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-				if (dialog == null)
+				var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && which(f));
+				if (form == null)
 					return;
 				timer.Stop();
 				try {
-					answer(dialog);
+					act(form);
 				} catch (Exception ex) {
 					failure = ex;
-					dialog.Close();
 				}
+				if (form.Visible)
+					form.Close();
 			};
 			timer.Start();
 		}
