@@ -215,9 +215,7 @@ namespace PDFEncrypt.Tests
 		[Fact]
 		public void KoniecClosesTheMainWindow()
 		{
-			Form1 shown = null;
 			RunMain(form => {
-				shown = form;
 				Find<Button>(form, "BtClose").PerformClick();
 				Assert.True(form.IsDisposed);
 			});
