@@ -334,6 +334,9 @@ namespace PDFEncrypt
 
 		private void BtStart_Click(object sender, EventArgs e)
 		{
+			// The path box can also be typed into, so the output name follows its current text.
+			ExportFileName = Path.Combine(Path.GetDirectoryName(TbImport.Text) ?? string.Empty,
+				Path.GetFileNameWithoutExtension(TbImport.Text) + "-pass" + Path.GetExtension(TbImport.Text));
 			EncryptPdf(TbImport.Text, ExportFileName, TbPassword.Text);
 			// Inputs are cleared whether encryption succeeded or not, because EncryptPdf reports
 			// its own errors and returns nothing. Clearing the password also raises TextChanged,
@@ -359,7 +362,7 @@ namespace PDFEncrypt
 					security.UserPassword = password;
 					// Hasło właściciela (można mieć taki sam, jak hasło użytkownika)
 					security.OwnerPassword = password;
-					security.DocumentSecurityLevel = (PdfDocumentSecurityLevel)3;
+					security.DocumentSecurityLevel = PdfDocumentSecurityLevel.Encrypted128Bit;
 					// Zezwolenia
 					security.PermitPrint = true; // Zezwól na drukowanie
 					security.PermitExtractContent = true; // Zezwól na kopiowanie treści

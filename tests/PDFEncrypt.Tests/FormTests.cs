@@ -143,6 +143,7 @@ namespace PDFEncrypt.Tests
 			string folder = TempFolder();
 			string path = MakePdf(folder);
 			byte[] original = File.ReadAllBytes(path);
+			string other = MakePdf(TempFolder());
 			string question = null;
 			RunMain(form => {
 				Pick(form, path);
@@ -157,7 +158,14 @@ namespace PDFEncrypt.Tests
 				Assert.Equal("", Find<TextBox>(form, "TbPassword").Text);
 				Assert.False(Find<CheckBox>(form, "CbShowPassword").Checked);
 				Assert.False(Find<Button>(form, "BtStart").Enabled);
+
+				// A path typed after a run gets its own copy, not the previous file's name.
+				Find<TextBox>(form, "TbImport").Text = other;
+				Find<TextBox>(form, "TbPassword").Text = "xyz";
+				Answer(dialog => Click(dialog, "No"));
+				Find<Button>(form, "BtStart").PerformClick();
 			});
+			Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(other), "report-pass.pdf")));
 			Assert.Contains("Gotowe", question);
 			Assert.Contains("report-pass.pdf", question);
 			Assert.Equal(original, File.ReadAllBytes(path));
@@ -165,6 +173,7 @@ namespace PDFEncrypt.Tests
 			Assert.ThrowsAny<PdfReaderException>(() => PdfReader.Open(output, PdfDocumentOpenMode.Import));
 			using (var document = PdfReader.Open(output, "abc", PdfDocumentOpenMode.Modify)) {
 				Assert.Equal(1, document.PageCount);
+				Assert.Equal(128, document.SecurityHandler.Elements.GetInteger("/Length"));
 				Assert.False(document.SecuritySettings.PermitModifyDocument);
 				Assert.True(document.SecuritySettings.PermitPrint);
 			}
