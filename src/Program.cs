@@ -11,6 +11,7 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using PdfSharpCore.Pdf;
 using PdfSharpCore.Pdf.IO;
 using PdfSharpCore.Pdf.Security;
 
@@ -353,7 +354,7 @@ namespace PDFEncrypt
 			{
 				// Modify mode lets the document be changed and saved; a file that cannot be read
 				// as a PDF throws here and ends in the catch below.
-				using (PdfSharpCore.Pdf.PdfDocument document = PdfSharpCore.Pdf.IO.PdfReader.Open(inputPath, PdfDocumentOpenMode.Modify))
+				using (PdfDocument document = PdfReader.Open(inputPath, PdfDocumentOpenMode.Modify))
 				{
 					document.Version = 17; // PDF 1.7
 										   // Ustawienia szyfrowania
@@ -380,7 +381,7 @@ namespace PDFEncrypt
 
 					var otworz = MessageBox.Show("Hasło w pliku PDF zostało ustawione.\nPlik: " + Path.GetFileName(outputPath) + "\nCzy otworzyć folder z plikiem?", "Gotowe", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 					if(otworz == DialogResult.Yes){
-						string? folderPath = Path.GetDirectoryName(outputPath) ?? string.Empty;
+						string folderPath = Path.GetDirectoryName(outputPath) ?? string.Empty;
 
 						Process.Start(new ProcessStartInfo
 						{
