@@ -290,7 +290,7 @@ namespace PDFEncrypt
 		private Button BtImport;
 
 		private Button BtStart;
-	private OpenFileDialog openFileDialog1;
+		private OpenFileDialog openFileDialog1;
 		private SaveFileDialog saveFileDialog1;
 		private TextBox TbPassword;
 		private Label label1;
